@@ -1,0 +1,58 @@
+using System;
+using LitJson;
+
+namespace XQTradeAPITest
+{
+    public class JsonUtil
+    {
+        /// <summary>
+        /// Returns empty for a missing key, null input, or a value that is neither a string nor an
+        /// object, so numbers, booleans and arrays read as empty.
+        /// </summary>
+        public static string GetJsonDataString(JsonData jsonData, string name)
+        {
+            string sData = string.Empty;
+
+            JsonData jsonDataJData = GetJsonDataJData(jsonData, name);
+            if (jsonDataJData != null)
+            {
+                if (jsonDataJData.IsString)
+                {
+                    sData = jsonDataJData.ToString();
+                }
+                else if (jsonDataJData.IsObject)
+                {
+                    sData = jsonDataJData.ToJson();
+                }
+            }
+
+            return sData;
+        }
+
+        /// <summary>
+        /// Returns null when the input is null, the key is absent, or the input is not a JSON
+        /// object; that last case throws on Inst_Object and is caught.
+        /// </summary>
+        public static JsonData GetJsonDataJData(JsonData jsonData, string name)
+        {
+            JsonData jsonDataTB = null;
+
+            try
+            {
+                if (jsonData != null)
+                {
+                    if (jsonData.Inst_Object.ContainsKey(name) == true)
+                    {
+                        jsonDataTB = jsonData[name];
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                //Suppress Exception
+            }
+
+            return jsonDataTB;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using TradeUtility;
+
+namespace XQTradeAPITest
+{
+    /// <summary>
+    /// Has no members; it is empty.
+    /// </summary>
+    class XQTradeData
+    {
+    }
+}
