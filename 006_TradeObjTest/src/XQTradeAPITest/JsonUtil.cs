@@ -31,7 +31,7 @@ namespace XQTradeAPITest
 
         /// <summary>
         /// Returns null when the input is null, the key is absent, or the input is not a JSON
-        /// object; that last case throws on Inst_Object and is caught.
+        /// object; that last case throws on ContainsKey and is caught.
         /// </summary>
         public static JsonData GetJsonDataJData(JsonData jsonData, string name)
         {
@@ -41,7 +41,7 @@ namespace XQTradeAPITest
             {
                 if (jsonData != null)
                 {
-                    if (jsonData.Inst_Object.ContainsKey(name) == true)
+                    if (jsonData.ContainsKey(name) == true)
                     {
                         jsonDataTB = jsonData[name];
                     }

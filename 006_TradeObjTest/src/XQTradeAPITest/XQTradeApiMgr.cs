@@ -1200,7 +1200,7 @@ namespace XQTradeAPITest
         private bool IsJsonContainKey(JsonData jsData, string sKey)
         {
             // The sKey argument is ignored; only the "Result" key is tested.
-            if (jsData == null || jsData.Inst_Object.ContainsKey("Result") == false || jsData["Result"] == null)
+            if (jsData == null || jsData.ContainsKey("Result") == false || jsData["Result"] == null)
             {
                 return false;
             }
