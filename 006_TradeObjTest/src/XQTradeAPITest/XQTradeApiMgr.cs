@@ -1097,8 +1097,7 @@ namespace XQTradeAPITest
         /// <returns></returns>
         public string MIX_QueryData(string sAccountID, string sAPI, string sParam)
         {
-            // Always returns "", whatever the arguments.
-            return "";
+            return SendRequest(sAPI, sAccountID, JsonMapper.ToObject<Dictionary<string, string>>(sParam));
         }
 
         #region json生成器
