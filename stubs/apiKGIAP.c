@@ -21,7 +21,6 @@ typedef struct { char uid[32], pwd[64], name[64]; int permit; } Customer;
 typedef struct { char id[128], uid[32], type[8]; } Account;
 typedef struct { char type[8], ids[512]; } Product;
 typedef struct { char oid[16], no[16], acct[128], market[8], product[32]; int bs, qty, matched, cancelled; double price; } Order;
-typedef struct { char oid[16], acct[128], market[8], product[32]; int bs, qty; double price; } Fill;
 
 typedef char *(*Callback)(uint16_t *bstr);
 
@@ -30,7 +29,7 @@ static Customer customers[MAX_ROWS];
 static Account accounts[MAX_ROWS];
 static Product products[MAX_ROWS];
 static Order orders[MAX_ROWS];
-static Fill fills[MAX_ROWS];
+static Order fills[MAX_ROWS];   /* a fill keeps its order's fields, qty and price being the fill's */
 static int n_customers, n_accounts, n_products, n_orders, n_fills;
 static int session_open, session_no, echo_types[3];
 static char das[256], login_uid[32];
@@ -182,46 +181,32 @@ static void account_record(char *out, size_t size, Account *ac)
     snprintf(out, size, "%s,%s,%s,%s", ac->id, find_customer(ac->uid)->name, ac->uid, ac->type);
 }
 
-static cJSON *order_json(Order *o)
+/* An order record, or with is_fill the fill's OID, account, product, side, price and quantity. */
+static cJSON *order_json(Order *o, int is_fill)
 {
     cJSON *js = cJSON_CreateObject();
     cJSON_AddStringToObject(js, "OID", o->oid);
-    cJSON_AddStringToObject(js, "OrderNo", o->no);
     cJSON_AddStringToObject(js, "AccountID", o->acct);
     cJSON_AddStringToObject(js, "ProductID", o->product);
     add_int(js, "BS", o->bs);
     add_price(js, o->price);
     add_int(js, "Qty", o->qty);
+    if (is_fill) return js;
+    cJSON_AddStringToObject(js, "OrderNo", o->no);
     add_int(js, "MatchQty", o->matched);
     cJSON_AddStringToObject(js, "Status", o->cancelled ? "Cancelled" : o->qty > 0 ? "Working" : "Filled");
     return js;
 }
 
-static cJSON *fill_json(Fill *f)
-{
-    cJSON *js = cJSON_CreateObject();
-    cJSON_AddStringToObject(js, "OID", f->oid);
-    cJSON_AddStringToObject(js, "AccountID", f->acct);
-    cJSON_AddStringToObject(js, "ProductID", f->product);
-    add_int(js, "BS", f->bs);
-    add_price(js, f->price);
-    add_int(js, "Qty", f->qty);
-    return js;
-}
-
 static void fill(Order *o, int qty, double price)
 {
-    Fill *f = &fills[n_fills++];
-    memcpy(f->oid, o->oid, sizeof f->oid);
-    memcpy(f->acct, o->acct, sizeof f->acct);
-    memcpy(f->market, o->market, sizeof f->market);
-    memcpy(f->product, o->product, sizeof f->product);
-    f->bs = o->bs;
+    Order *f = &fills[n_fills++];
+    *f = *o;
     f->qty = qty;
     f->price = price;
     o->qty -= qty;
     o->matched += qty;
-    send_event(4, fill_json(f));
+    send_event(4, order_json(f, 1));
 }
 
 /* Fills the new order against working orders of the same product on the other side. */
@@ -258,7 +243,7 @@ static char *new_order(const char *market, cJSON *param)
     o->bs = bs;
     o->qty = qty;
     o->price = atof(arg(param, "Price"));
-    send_event(1, order_json(o));
+    send_event(1, order_json(o, 0));
     match(o);
     cJSON *js = result(1);
     cJSON_AddStringToObject(js, "OrderNo", o->no);
@@ -287,7 +272,7 @@ static char *modify_order(const char *market, int modify_type, cJSON *param)
     } else {
         return fail("刪改類型錯誤");
     }
-    send_event(modify_type == 1 ? 3 : 2, order_json(o));
+    send_event(modify_type == 1 ? 3 : 2, order_json(o, 0));
     cJSON *js = result(1);
     cJSON_AddStringToObject(js, "OrderNo", o->no);
     cJSON_AddStringToObject(js, "OID", o->oid);
@@ -302,11 +287,11 @@ static char *query(const char *market, char kind, cJSON *param)
     cJSON *js = result(1), *data = cJSON_AddArrayToObject(js, "Data");
     for (int i = 0; kind == 'O' && i < n_orders; i++)
         if (!strcmp(orders[i].acct, acct) && !strcmp(orders[i].market, market))
-            cJSON_AddItemToArray(data, order_json(&orders[i]));
+            cJSON_AddItemToArray(data, order_json(&orders[i], 0));
     for (int i = 0; kind != 'O' && i < n_fills; i++) {
-        Fill *f = &fills[i];
+        Order *f = &fills[i];
         if (strcmp(f->acct, acct) || strcmp(f->market, market)) continue;
-        if (kind == 'M') { cJSON_AddItemToArray(data, fill_json(f)); continue; }
+        if (kind == 'M') { cJSON_AddItemToArray(data, order_json(f, 1)); continue; }
         int seen = 0, net = 0;
         for (int j = 0; j < i; j++)
             seen |= !strcmp(fills[j].acct, acct) && !strcmp(fills[j].market, market) && !strcmp(fills[j].product, f->product);
@@ -415,7 +400,8 @@ static char *handle(const char *action, cJSON *param, bool *ok)
         return strdup(text);
     }
     if (!strcmp(action, "DownToken")) return down_token(param);
-    if (!strncmp(action, "GetAccount", 10)) return accounts_reply(action, param);
+    if (!strcmp(action, "GetAccountCount") || !strcmp(action, "GetAccount") || !strcmp(action, "GetAccountList"))
+        return accounts_reply(action, param);
     if (!strcmp(action, "SetLotSizeData")) return print(result(1));
     if (!strcmp(action, "SetEchoType")) {
         int cmd = atoi(arg(param, "CmdType")), echo = atoi(arg(param, "EchoType"));

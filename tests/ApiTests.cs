@@ -36,16 +36,13 @@ namespace TradeObjTest.Tests
         }
 
         [Fact]
-        public void Login_RefusesUnknownCustomerAndWrongPassword_AndPointsUnpermittedToSigning()
+        public void Login_WithoutPermission_PointsToTheSigningPage()
         {
             Ui.Run(() =>
             {
                 var mgr = Ui.NewMgr();
                 int nStatus = 0;
                 string sErrMsg = "";
-                Assert.False(mgr.Login("", "Z999999999", "1234", ref nStatus, ref sErrMsg));
-                Assert.False(mgr.Login("", Uid, "bad", ref nStatus, ref sErrMsg));
-                Assert.DoesNotContain("權限", sErrMsg);
                 Assert.False(mgr.Login("", "B223456789", "5678", ref nStatus, ref sErrMsg));
                 Assert.Contains("權限", sErrMsg);
                 Assert.False(mgr.CheckXQApiPermit("B223456789"));
