@@ -31,7 +31,7 @@ static Product products[MAX_ROWS];
 static Order orders[MAX_ROWS];
 static Order fills[MAX_ROWS];   /* a fill keeps its order's fields, qty and price being the fill's */
 static int n_customers, n_accounts, n_products, n_orders, n_fills;
-static int session_open, session_no, echo_types[3];
+static int session_open, session_no;
 static char das[256], login_uid[32];
 
 /* UTF-8 text as a BSTR: 4-byte length in bytes, UTF-16LE characters, 16-bit 0. */
@@ -406,7 +406,6 @@ static char *handle(const char *action, cJSON *param, bool *ok)
     if (!strcmp(action, "SetEchoType")) {
         int cmd = atoi(arg(param, "CmdType")), echo = atoi(arg(param, "EchoType"));
         if (cmd < 1 || cmd > 2 || echo < 0 || echo > 2) return fail("CmdType 或 EchoType 超出範圍");
-        echo_types[cmd] = echo;
         return print(result(1));
     }
     if (!strcmp(action, "Stock_NewOrder")) return new_order("STK", param);
@@ -446,7 +445,7 @@ bool XQTradeCallFunction(const char *request, uint16_t **reply)
 {
     cJSON *req = cJSON_Parse(request);
     const char *action = cJSON_GetStringValue(cJSON_GetObjectItem(req, "Action"));
-    bool ok = false, permit = false;
+    bool ok, permit = false;
     char *text = action ? handle(action, cJSON_GetObjectItem(req, "Param"), &permit) : fail("request 格式錯誤");
     cJSON *js = cJSON_Parse(text);
     const char *result_ok = cJSON_GetStringValue(cJSON_GetObjectItem(js, "ResultOK"));
