@@ -20,7 +20,7 @@
 typedef struct { char uid[32], pwd[64], name[64]; int permit; } Customer;
 typedef struct { char id[128], uid[32], type[8]; } Account;
 typedef struct { char type[8], ids[512]; } Product;
-typedef struct { char oid[16], no[16], acct[128], market[8], product[32]; int bs, qty, matched, cancelled; double price; } Order;
+typedef struct { char oid[16], no[16], acct[128], market[8], product[32]; int bs, qty, matched, cancelled, pre_order; double price; } Order;
 
 typedef char *(*Callback)(uint16_t *bstr);
 
@@ -194,6 +194,7 @@ static cJSON *order_json(Order *o, int is_fill)
     if (is_fill) return js;
     cJSON_AddStringToObject(js, "OrderNo", o->no);
     add_int(js, "MatchQty", o->matched);
+    add_int(js, "PreOrder", o->pre_order);
     cJSON_AddStringToObject(js, "Status", o->cancelled ? "Cancelled" : o->qty > 0 ? "Working" : "Filled");
     return js;
 }
@@ -243,6 +244,7 @@ static char *new_order(const char *market, cJSON *param)
     o->bs = bs;
     o->qty = qty;
     o->price = atof(arg(param, "Price"));
+    o->pre_order = atoi(arg(param, "PreOrder"));
     send_event(1, order_json(o, 0));
     match(o);
     cJSON *js = result(1);
@@ -402,7 +404,7 @@ static char *handle(const char *action, cJSON *param, bool *ok)
     if (!strcmp(action, "DownToken")) return down_token(param);
     if (!strcmp(action, "GetAccountCount") || !strcmp(action, "GetAccount") || !strcmp(action, "GetAccountList"))
         return accounts_reply(action, param);
-    if (!strcmp(action, "SetLotSizeData")) return print(result(1));
+    if (!strcmp(action, "SetLotSizeData")) return arg(param, "LotSizeData")[0] ? print(result(1)) : fail("LotSizeData 不可為空");
     if (!strcmp(action, "SetEchoType")) {
         int cmd = atoi(arg(param, "CmdType")), echo = atoi(arg(param, "EchoType"));
         if (cmd < 1 || cmd > 2 || echo < 0 || echo > 2) return fail("CmdType 或 EchoType 超出範圍");

@@ -78,9 +78,12 @@ namespace TradeObjTest.Tests
                 var mgr = LoggedIn();
                 Assert.True(mgr.SetEchoType(2, 2));
                 Assert.False(mgr.SetEchoType(1, 3));
-                Assert.True(mgr.SetLotSizeData(""));
+                Assert.True(mgr.SetLotSizeData("2330,1000"));
+                Assert.False(mgr.SetLotSizeData(""));
             });
-            Assert.Contains("EchoType", Assert.Single(boxes));
+            Assert.Equal(2, boxes.Count);
+            Assert.Contains("EchoType", boxes[0]);
+            Assert.Contains("LotSizeData", boxes[1]);
         }
 
         [Fact]
@@ -89,13 +92,14 @@ namespace TradeObjTest.Tests
             Ui.Run(() =>
             {
                 var mgr = LoggedIn();
-                string sOID = StockOrder(mgr, Stk, 1, 3, "600");
+                string sOID = Get(mgr.Stock_NewOrder(Stk, Date, 0, 0, 1, "2330", 3, 0, "600", "", 0, 0, 1), "OID");
                 Assert.Equal("1", Get(mgr.Stock_ModifyOrderVol(Stk, Date, 0, 0, sOID, "", "2330", 1, 5, 3, 0, 0, 0, "", 0, "600", 0, 3), "ResultOK"));
                 Assert.Equal("0", Get(mgr.Stock_ModifyOrderVol(Stk, Date, 0, 0, sOID, "", "2330", 1, 0, 5, 0, 0, 0, "", 0, "600", 0, 5), "ResultOK"));
                 Assert.Equal("1", Get(mgr.Stock_ModifyOrderPrice(Stk, Date, 0, 0, sOID, "", "2330", 1, 5, 5, 0, 0, 0, "610", 0, "600", 0, 5), "ResultOK"));
                 var order = Rows(mgr.Stock_QueryOrder(Stk, 1))[0];
                 Assert.Equal("5", order["Qty"].ToString());
                 Assert.Equal("610", order["Price"].ToString());
+                Assert.Equal("1", order["PreOrder"].ToString());
                 Assert.Equal("1", Get(mgr.Stock_CancelOrder(Stk, Date, 0, 0, sOID, "", "2330", 1, 5, 5, 0, 0), "ResultOK"));
                 Assert.Equal("Cancelled", Rows(mgr.Stock_QueryOrder(Stk, 1))[0]["Status"].ToString());
                 Assert.Equal("0", Get(mgr.Stock_CancelOrder(Stk, Date, 0, 0, sOID, "", "2330", 1, 5, 5, 0, 0), "ResultOK"));

@@ -325,8 +325,7 @@ namespace XQTradeAPITest
             string strResult = string.Empty;
 
             Dictionary<string, string> param = new Dictionary<string, string>();
-            // The strLotSizeData argument is not added to the parameters; the action is sent with
-            // an empty Param object.
+            param.Add("LotSizeData", strLotSizeData);
             bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("SetLotSizeData", param), out strResult);
 
             if (strResult == null || strResult.Length <= 0) { return false; }
@@ -432,7 +431,7 @@ namespace XQTradeAPITest
             param.Add("Qty", nQty.ToString());
             param.Add("PriceType", nPriceType.ToString());
             param.Add("Price", sPrice);
-            // nPreOrder is accepted but not sent for a stock new order.
+            param.Add("PreOrder", nPreOrder.ToString());
             param.Add("EmergingBroker", sEmergingBroker);
             param.Add("PayType", nPayType.ToString());
             param.Add("Cond", nCond.ToString());
