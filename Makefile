@@ -1,9 +1,9 @@
-# Builds the program and the stand-ins from stubs/, runs the tests, starts the setup window.
+# Builds the program and the stand-ins from stubs/, runs the tests, starts the setup window, runs the example.
 RUN := $(CURDIR)/run
 EXE := $(CURDIR)/006_TradeObjTest/bin/Debug/net48/TradeObjTest.exe
 MONO_ENV := LD_PRELOAD=$(RUN)/kernel32.so MONO_IOMAP=all
 
-.PHONY: build stubs test start
+.PHONY: build stubs test start example
 build: stubs
 	dotnet build 006_TradeObjTest/TradeObjTest.csproj
 
@@ -27,3 +27,7 @@ test: stubs
 start: build
 	bash stubs/install-platform.sh $${EDITION:-DA} $(RUN)/$${EDITION:-DA}
 	cd $(RUN) && $(MONO_ENV) mono $(EXE)
+
+example: build
+	mcs -out:$(dir $(EXE))Example.exe -r:$(EXE) example/Example.cs
+	cd $(RUN) && $(MONO_ENV) mono $(dir $(EXE))Example.exe
