@@ -53,8 +53,8 @@ namespace XQTradeAPITest
             // SEARCH_DEFAULT_DIRS includes the folders added by AddDllDirectory.
             hLib = LoadLibraryEx(sDllFilePath, IntPtr.Zero, LoadLibraryFlags.LOAD_LIBRARY_SEARCH_DEFAULT_DIRS);
             if (hLib == IntPtr.Zero) { 
-                System.Windows.Forms.MessageBox.Show("XQTradeAPI DLL 初始化失敗 \r\n DllFilePath=" + sDllFilePath);
-                Marshal.GetLastWin32Error();
+                int nErrCode = Marshal.GetLastWin32Error();
+                System.Windows.Forms.MessageBox.Show("XQTradeAPI DLL 初始化失敗 \r\n DllFilePath=" + sDllFilePath + "\r\n ErrorCode=" + nErrCode);
             }
 
         }

@@ -1246,8 +1246,7 @@ namespace XQTradeAPITest
             Dictionary<string, string> param = new Dictionary<string, string>();
             bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("GetConfig", param), out strResult);
 
-            // A null reply throws here, because there is no null check before Length.
-            if (strResult.Length == 0) { return; }
+            if (strResult == null || strResult.Length == 0) { return; }
 
             var xmlDocumentConfig = new System.Xml.XmlDocument();
             // The resolver is cleared so the reply XML cannot pull in external entities or DTDs.
@@ -1255,9 +1254,8 @@ namespace XQTradeAPITest
             xmlDocumentConfig.LoadXml(strResult);
 
             var xmlDocNode = xmlDocumentConfig.SelectSingleNode("Result/Data/Config/Extra/XQTradeSignUrl");
-            // If the node has no "url" attribute, the indexer returns null and reading Value
-            // throws; the null-conditional only covers a missing node.
-            sXQTradeSignUrl = xmlDocNode?.Attributes?["url"].Value;
+            // A missing node or "url" attribute leaves the address null.
+            sXQTradeSignUrl = xmlDocNode?.Attributes?["url"]?.Value;
         }
 
         /// <summary>
