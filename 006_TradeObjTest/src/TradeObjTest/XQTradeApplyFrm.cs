@@ -126,10 +126,9 @@ namespace TradeObjTest
             m_XQTradeApiMgr = new XQTradeApiMgr();
             int nStatus = 0;
             string sErrMsg = "";
-            // Status and error outputs are ignored here; a load failure only shows up as a message
-            // box from DllInvok.
-            m_XQTradeApiMgr.Init(m_dllFilePath, ref nStatus, ref sErrMsg);         
-            m_XQTradeApiMgr.InitDas(m_sDas, ref nStatus, ref sErrMsg);
+            // A failed load or server init throws, so the Load handler reports it and exits.
+            if (!m_XQTradeApiMgr.Init(m_dllFilePath, ref nStatus, ref sErrMsg) || !m_XQTradeApiMgr.InitDas(m_sDas, ref nStatus, ref sErrMsg))
+                throw new Exception("XQTradeAPI 初始化失敗");
         }
 
         private void m_tradeApp_OnDataResponse(int nEventID, string sResponseData)
@@ -265,11 +264,8 @@ namespace TradeObjTest
                 MessageBox.Show("無安裝XQ全球贏家 請選擇設定檔存放路徑");
                 FolderBrowserDialog folderDialog = new FolderBrowserDialog();
                 folderDialog.SelectedPath = Environment.CurrentDirectory;
-                // The dialog result is not checked, so cancelling still saves into the preset
-                // current directory.
-                folderDialog.ShowDialog();
-
-                bool bSuccess = m_Utility.SaveTokenToXQ(folderDialog.SelectedPath, sTokenFileName, sTokenData);
+                // Cancelling saves nothing, so the installer does not run.
+                bool bSuccess = folderDialog.ShowDialog() == DialogResult.OK && m_Utility.SaveTokenToXQ(folderDialog.SelectedPath, sTokenFileName, sTokenData);
                 if (sDownLoadModeMsg.Length > 0) sDownLoadModeMsg = sDownLoadModeMsg + "\r\n";
                 if (bSuccess)
                 {
@@ -310,6 +306,7 @@ namespace TradeObjTest
                         // counts as success, whatever its exit code.
                         myProcess.WaitForExit();
                         int iExitCode = myProcess.ExitCode;
+                        myProcess.Dispose();
                         return true;
                     }
 
