@@ -1,11 +1,11 @@
 # Builds the program and the stand-ins from stubs/, runs the tests, starts the setup window, runs the example.
 RUN := $(CURDIR)/run
-EXE := $(CURDIR)/006_TradeObjTest/bin/Debug/net48/TradeObjTest.exe
+EXE := $(CURDIR)/TradeObjTest/bin/Debug/net48/TradeObjTest.exe
 MONO_ENV := LD_PRELOAD=$(RUN)/kernel32.so MONO_IOMAP=all
 
 .PHONY: build stubs test start example
 build: stubs
-	dotnet build 006_TradeObjTest/TradeObjTest.csproj
+	dotnet build TradeObjTest/TradeObjTest.csproj
 
 stubs: $(RUN)/kernel32.so $(RUN)/DLL/apiKGIAP.dll $(RUN)/DLL/broker.txt $(RUN)/DownLoad/xqapikgi.exe
 
