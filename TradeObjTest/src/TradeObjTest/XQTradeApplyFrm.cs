@@ -70,15 +70,15 @@ namespace TradeObjTest
         /// </summary>
         private bool HasXQ()
         {
-            string sTraceFolderPath = string.Empty;
+            string sTokenFolderPath = string.Empty;
 
             //全球贏家企業版確認是否有安裝
-            m_Utility.GetRegXQTokenPath("DA", ref sTraceFolderPath);
-            if (sTraceFolderPath.Length > 0) return true;
+            m_Utility.GetRegXQTokenPath("DA", ref sTokenFolderPath);
+            if (sTokenFolderPath.Length > 0) return true;
 
             //全球贏家個人版確認是否有安裝
-            m_Utility.GetRegXQTokenPath("DAQXQLITE", ref sTraceFolderPath);
-            if (sTraceFolderPath.Length > 0) return true;
+            m_Utility.GetRegXQTokenPath("DAQXQLITE", ref sTokenFolderPath);
+            if (sTokenFolderPath.Length > 0) return true;
 
             return false;
         }
@@ -175,7 +175,7 @@ namespace TradeObjTest
             }
             catch (Exception err)
             {
-                MessageBox.Show("登入失敗 Exception=" + err.Message.ToString());
+                MessageBox.Show("登入失敗 Exception=" + err.Message);
             }
         }
 
@@ -224,17 +224,17 @@ namespace TradeObjTest
             // "ralsalia-A123####.token".
             string sTokenFileName = string.Format("{0}-{1}####.token", m_sTSIDName, sCustId.Substring(0, 4));
             //判斷是否有安裝XQ全球贏家企業版
-            string sTokenFilePath1 = string.Empty;
+            string sTokenFolderPath = string.Empty;
             string sDownLoadModeMsg = string.Empty;
             bool bDataDASSaveSuccess = false;
             bool bDataDAQXQLITESaveSuccess = false;
             // Both editions are tried independently, so a user with both installed gets the file
             // in both folders and a two-line message.
-            m_Utility.GetRegXQTokenPath("DA", ref sTokenFilePath1);
-            if (sTokenFilePath1.Length > 0)
+            m_Utility.GetRegXQTokenPath("DA", ref sTokenFolderPath);
+            if (sTokenFolderPath.Length > 0)
             {
                 //下載檔案至企業版設定資料夾
-                bDataDASSaveSuccess = m_Utility.SaveTokenToXQ(sTokenFilePath1, sTokenFileName, sTokenData);
+                bDataDASSaveSuccess = m_Utility.SaveTokenToXQ(sTokenFolderPath, sTokenFileName, sTokenData);
                 if (bDataDASSaveSuccess)
                 {
                     if (sDownLoadModeMsg.Length > 0) sDownLoadModeMsg = sDownLoadModeMsg + "\r\n";
@@ -242,12 +242,12 @@ namespace TradeObjTest
                 }
             }
             //判斷是否有安裝XQ全球贏家個人版
-            sTokenFilePath1 = string.Empty;
-            m_Utility.GetRegXQTokenPath("DAQXQLITE", ref sTokenFilePath1);
-            if (sTokenFilePath1.Length > 0)
+            sTokenFolderPath = string.Empty;
+            m_Utility.GetRegXQTokenPath("DAQXQLITE", ref sTokenFolderPath);
+            if (sTokenFolderPath.Length > 0)
             {
                 //下載檔案至個人版設定資料夾
-                bDataDAQXQLITESaveSuccess = m_Utility.SaveTokenToXQ(sTokenFilePath1, sTokenFileName, sTokenData);
+                bDataDAQXQLITESaveSuccess = m_Utility.SaveTokenToXQ(sTokenFolderPath, sTokenFileName, sTokenData);
                 if (bDataDAQXQLITESaveSuccess)
                 {
                     if (sDownLoadModeMsg.Length > 0) sDownLoadModeMsg = sDownLoadModeMsg + "\r\n";
@@ -305,7 +305,6 @@ namespace TradeObjTest
                         // Blocks the UI thread until the installer exits. Any launched process
                         // counts as success, whatever its exit code.
                         myProcess.WaitForExit();
-                        int iExitCode = myProcess.ExitCode;
                         myProcess.Dispose();
                         return true;
                     }
@@ -316,7 +315,7 @@ namespace TradeObjTest
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("安裝執行檔失敗, 原因:" + ex.Message.ToString());
+                    MessageBox.Show("安裝執行檔失敗, 原因:" + ex.Message);
                 }
             }
             return false;
