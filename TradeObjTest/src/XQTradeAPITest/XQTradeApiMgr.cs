@@ -124,7 +124,7 @@ namespace XQTradeAPITest
             var sResult = string.Empty;
 
             var param = new Dictionary<string, string>();
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("Test", param), out sResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("Test", param), out sResult);
 
             MessageBox.Show(sResult);
         }
@@ -165,7 +165,7 @@ namespace XQTradeAPITest
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("TradeDas", strTradeDas);
 
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("Init", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("Init", param), out strResult);
 
             // An empty or null reply counts as failure, whatever the native bool return was.
             if (strResult == null || strResult.Length <= 0) { return false; }
@@ -181,7 +181,7 @@ namespace XQTradeAPITest
 
             Dictionary<string, string> param = new Dictionary<string, string>();
 
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("Fini", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("Fini", param), out strResult);
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace XQTradeAPITest
             param.Add("UID", sAccountUID);
             param.Add("Pwd", sPWD);
 
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("Login", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("Login", param), out strResult);
 
             // The native bool return is ignored; success is decided only from ResultOK in the
             // reply.
@@ -237,7 +237,7 @@ namespace XQTradeAPITest
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("UID", sAccountUID);
 
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("Logout", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("Logout", param), out strResult);
 
             // Always returns true once the DLL is loaded; the reply is not checked.
             return true;
@@ -257,7 +257,7 @@ namespace XQTradeAPITest
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("UID", strUID);
                         
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("GetAccountCount", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("GetAccountCount", param), out strResult);
 
             int nResult = 0;
             if (strResult != null && strResult.Length > 0)
@@ -285,7 +285,7 @@ namespace XQTradeAPITest
             param.Add("Index", nIdx.ToString());
             param.Add("UID", strUID);
 
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("GetAccount", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("GetAccount", param), out strResult);
 
             if (strResult == null || strResult.Length <= 0) { return ""; }
 
@@ -306,7 +306,7 @@ namespace XQTradeAPITest
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("UID", strUID);
             
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("GetAccountList", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("GetAccountList", param), out strResult);
 
             if (strResult == null || strResult.Length <= 0) { return ""; }
 
@@ -326,7 +326,7 @@ namespace XQTradeAPITest
 
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("LotSizeData", strLotSizeData);
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("SetLotSizeData", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("SetLotSizeData", param), out strResult);
 
             if (strResult == null || strResult.Length <= 0) { return false; }
 
@@ -348,7 +348,7 @@ namespace XQTradeAPITest
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("CmdType", nCmdType.ToString());
             param.Add("EchoType", nEchoType.ToString());
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("SetEchoType", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("SetEchoType", param), out strResult);
 
             if (strResult == null || strResult.Length <= 0) { return false; }
 
@@ -389,7 +389,7 @@ namespace XQTradeAPITest
             param.Add("AccountID", sAccountID);
 
             string strResult = string.Empty;
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam(sAction, param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam(sAction, param), out strResult);
 
             return strResult;
         }
@@ -420,8 +420,6 @@ namespace XQTradeAPITest
             int nPreOrder
         )
         {
-            string strResult = string.Empty;
-
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("TradeDate", nTradeDate.ToString());
             param.Add("TT", nTT.ToString());
@@ -597,8 +595,6 @@ namespace XQTradeAPITest
                 return "";
             }
 
-            string strResult = string.Empty;
-
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("ModifyType", sModifyCancelType);
             param.Add("TradeDate", nTradeDate.ToString());
@@ -694,8 +690,6 @@ namespace XQTradeAPITest
             int nOffset, int nCond, string sProductID2, int nBS2, int nPreOrder
         )
         {
-            string strResult = string.Empty;
-
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("TradeDate", nTradeDate.ToString());
             param.Add("TT", nTT.ToString());
@@ -868,8 +862,6 @@ namespace XQTradeAPITest
                 return "";
             }
                         
-            string strResult = string.Empty;
-
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("ModifyType", sModifyCancelType);
             param.Add("TradeDate", nTradeDate.ToString());
@@ -958,8 +950,6 @@ namespace XQTradeAPITest
             int nSettleCurrency
         )
         {
-            string strResult = string.Empty;
-
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("TradeDate", nTradeDate.ToString());
             param.Add("TT", nTT.ToString());
@@ -1004,8 +994,6 @@ namespace XQTradeAPITest
             int nPreOrder, int nSettleCurrency
         )
         {
-            string strResult = string.Empty; 
-
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("TradeDate", nTradeDate.ToString());
             param.Add("TT", nTT.ToString());
@@ -1040,7 +1028,7 @@ namespace XQTradeAPITest
             param.Add("Type", nType.ToString());
 
             string strResult = string.Empty;
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("GetSymbolTblStockID", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("GetSymbolTblStockID", param), out strResult);
 
             if (strResult == null || strResult.Length <= 0) { return false; }
 
@@ -1244,7 +1232,7 @@ namespace XQTradeAPITest
             string strResult = string.Empty;
 
             Dictionary<string, string> param = new Dictionary<string, string>();
-            bool bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("GetConfig", param), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("GetConfig", param), out strResult);
 
             if (strResult == null || strResult.Length == 0) { return; }
 
@@ -1275,7 +1263,7 @@ namespace XQTradeAPITest
             paramDic.Add("UID", strUID);
 
             string strResult = string.Empty;
-            var bInvoke = m_apiXQTradeCallFunction(GenerateJsonParam("DownToken", paramDic), out strResult);
+            m_apiXQTradeCallFunction(GenerateJsonParam("DownToken", paramDic), out strResult);
 
             if (strResult == null || strResult.Length <= 0) { return false; }
 
