@@ -13,16 +13,16 @@ namespace XQTradeAPITest
         {
             string sData = string.Empty;
 
-            JsonData jsonDataJData = GetJsonDataJData(jsonData, name);
-            if (jsonDataJData != null)
+            JsonData jsonValue = GetJsonDataJData(jsonData, name);
+            if (jsonValue != null)
             {
-                if (jsonDataJData.IsString)
+                if (jsonValue.IsString)
                 {
-                    sData = jsonDataJData.ToString();
+                    sData = jsonValue.ToString();
                 }
-                else if (jsonDataJData.IsObject)
+                else if (jsonValue.IsObject)
                 {
-                    sData = jsonDataJData.ToJson();
+                    sData = jsonValue.ToJson();
                 }
             }
 
@@ -35,7 +35,7 @@ namespace XQTradeAPITest
         /// </summary>
         public static JsonData GetJsonDataJData(JsonData jsonData, string name)
         {
-            JsonData jsonDataTB = null;
+            JsonData jsonValue = null;
 
             try
             {
@@ -43,7 +43,7 @@ namespace XQTradeAPITest
                 {
                     if (jsonData.ContainsKey(name) == true)
                     {
-                        jsonDataTB = jsonData[name];
+                        jsonValue = jsonData[name];
                     }
                 }
             }
@@ -52,7 +52,7 @@ namespace XQTradeAPITest
                 //Suppress Exception
             }
 
-            return jsonDataTB;
+            return jsonValue;
         }
     }
 }
