@@ -36,7 +36,7 @@ namespace DorsaRex
 				72
 			});
             this.m_ConnectionPointContainer.FindConnectionPoint(ref iID, out ppCP);
-            this.m_ConnectionPoint = (IConnectionPoint)ppCP;
+            this.m_ConnectionPoint = ppCP;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 

@@ -22,7 +22,7 @@ namespace FenteFen
             // the matching connection point.
             Guid IID_IJDHNSQuoteNotify = new Guid(new byte[] { 149, 201, 48, 81, 51, 217, 153, 73, 177, 48, 9, 16, 82, 78, 102, 55 });
             m_ConnectionPointContainer.FindConnectionPoint(ref IID_IJDHNSQuoteNotify, out pCP);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 

@@ -30,12 +30,12 @@ namespace MiteTix
         /// </summary>
         private void Init()
         {
-	        System.Runtime.InteropServices.ComTypes.IConnectionPoint tmp = null;
+	        System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP = null;
             // The fixed GUID names the event interface whose connection point is requested from
             // the container.
-            Guid tmp2= new Guid(new byte[] { 0x3b, 190, 0x5b, 0x79, 0x16, 6, 0x18, 0x49, 0xb1, 0xdf, 0x5e, 0x76, 0xf8, 0xf2, 0x70, 0xd0 });
-            m_ConnectionPointContainer.FindConnectionPoint(ref tmp2, out tmp);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)tmp;
+            Guid IID_IJDFTSIQuoteNotify = new Guid(new byte[] { 0x3b, 190, 0x5b, 0x79, 0x16, 6, 0x18, 0x49, 0xb1, 0xdf, 0x5e, 0x76, 0xf8, 0xf2, 0x70, 0xd0 });
+            m_ConnectionPointContainer.FindConnectionPoint(ref IID_IJDFTSIQuoteNotify, out pCP);
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -58,11 +58,9 @@ namespace MiteTix
                     this.Init();
                 }
                 helper = new IJDFTSIQuoteNotify_SinkHelper();
-                int tmp3;
                 // If Advise throws, the helper is never stored, so no cookie is recorded for it
                 // and the list is unchanged.
-                m_ConnectionPoint.Advise(helper, out tmp3);
-				cookie = tmp3;				
+                m_ConnectionPoint.Advise(helper, out cookie);
                 // The cookie is stored on the helper before the helper goes into the list. A later
                 // remove reads it from there to pass to Unadvise.
                 helper.m_dwCookie = cookie;
@@ -93,7 +91,7 @@ namespace MiteTix
                     for (int i = 0; i < count; i++)
                     {
                         IJDFTSIQuoteNotify_SinkHelper sink = (IJDFTSIQuoteNotify_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((sink.m_OnSymbolSunriseDelegate != null) && sink.m_OnSymbolSunriseDelegate.Equals((Delegate) value))
+                        if ((sink.m_OnSymbolSunriseDelegate != null) && sink.m_OnSymbolSunriseDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sink.m_dwCookie);
@@ -135,9 +133,7 @@ namespace MiteTix
                     this.Init();
                 }
                 helper = new IJDFTSIQuoteNotify_SinkHelper();
-                int tmp3;
-                m_ConnectionPoint.Advise(helper, out tmp3);
-				cookie = tmp3;	
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnSymbolTickDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -162,7 +158,7 @@ namespace MiteTix
                     for (int i = 0; i < count; i++)
                     {
                         IJDFTSIQuoteNotify_SinkHelper sink = (IJDFTSIQuoteNotify_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((sink.m_OnSymbolTickDelegate != null) && sink.m_OnSymbolTickDelegate.Equals((Delegate) value))
+                        if ((sink.m_OnSymbolTickDelegate != null) && sink.m_OnSymbolTickDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sink.m_dwCookie);
@@ -198,9 +194,7 @@ namespace MiteTix
                     this.Init();
                 }
                 helper = new IJDFTSIQuoteNotify_SinkHelper();
-                int tmp3;
-                m_ConnectionPoint.Advise(helper, out tmp3);
-				cookie = tmp3;	
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnSymbolRefreshDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -226,7 +220,7 @@ namespace MiteTix
                     for (int i = 0; i < count; i++)
                     {
                         IJDFTSIQuoteNotify_SinkHelper sink = (IJDFTSIQuoteNotify_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((sink.m_OnSymbolRefreshDelegate != null) && sink.m_OnSymbolRefreshDelegate.Equals((Delegate) value))
+                        if ((sink.m_OnSymbolRefreshDelegate != null) && sink.m_OnSymbolRefreshDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sink.m_dwCookie);
@@ -262,9 +256,7 @@ namespace MiteTix
                     this.Init();
                 }
                 helper = new IJDFTSIQuoteNotify_SinkHelper();
-                int tmp3;
-                m_ConnectionPoint.Advise(helper, out tmp3);
-				cookie = tmp3;	
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnSystemStatusDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -290,7 +282,7 @@ namespace MiteTix
                     for (int i = 0; i < count; i++)
                     {
                         IJDFTSIQuoteNotify_SinkHelper sink = (IJDFTSIQuoteNotify_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((sink.m_OnSystemStatusDelegate != null) && sink.m_OnSystemStatusDelegate.Equals((Delegate) value))
+                        if ((sink.m_OnSystemStatusDelegate != null) && sink.m_OnSystemStatusDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sink.m_dwCookie);
@@ -326,9 +318,7 @@ namespace MiteTix
                     this.Init();
                 }
                 helper = new IJDFTSIQuoteNotify_SinkHelper();
-                int tmp3;
-                m_ConnectionPoint.Advise(helper, out tmp3);
-				cookie = tmp3;	
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnSymbolTickListDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -354,7 +344,7 @@ namespace MiteTix
                     for (int i = 0; i < count; i++)
                     {
                         IJDFTSIQuoteNotify_SinkHelper sink = (IJDFTSIQuoteNotify_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((sink.m_OnSymbolTickListDelegate != null) && sink.m_OnSymbolTickListDelegate.Equals((Delegate) value))
+                        if ((sink.m_OnSymbolTickListDelegate != null) && sink.m_OnSymbolTickListDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sink.m_dwCookie);
@@ -390,9 +380,7 @@ namespace MiteTix
                     this.Init();
                 }
                 helper = new IJDFTSIQuoteNotify_SinkHelper();
-                int tmp3;
-                m_ConnectionPoint.Advise(helper, out tmp3);
-				cookie = tmp3;	
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_OnSymbolHistDataDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
@@ -419,7 +407,7 @@ namespace MiteTix
                     for (int i = 0; i < count; i++)
                     {
                         IJDFTSIQuoteNotify_SinkHelper sink = (IJDFTSIQuoteNotify_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((sink.m_OnSymbolHistDataDelegate != null) && sink.m_OnSymbolHistDataDelegate.Equals((Delegate) value))
+                        if ((sink.m_OnSymbolHistDataDelegate != null) && sink.m_OnSymbolHistDataDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sink.m_dwCookie);

@@ -43,8 +43,7 @@ namespace RensaRio
             // ID. m_ConnectionPoint then stays null, and the next add calls Init again.
             m_ConnectionPointContainer.FindConnectionPoint( ref tmpjdhonquotenotify,  out tmpConnectionPoint);
 
-            // Store the connection point as a non-generated type.
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)tmpConnectionPoint;
+            m_ConnectionPoint = tmpConnectionPoint;
 
             // Initialize our collection of event sinks.
             m_aEventSinkHelpers = new System.Collections.ArrayList();

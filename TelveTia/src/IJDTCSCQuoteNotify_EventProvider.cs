@@ -41,7 +41,7 @@ namespace TelveTia
             // A failing HRESULT surfaces here as an exception. m_ConnectionPoint then stays null,
             // and the next add tries Init again.
             m_ConnectionPointContainer.FindConnectionPoint(ref g, out pLocalConnectionPoint);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pLocalConnectionPoint));
+            m_ConnectionPoint = pLocalConnectionPoint;
             // The list is created together with the connection point, so the two are either both
             // set or both null.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
