@@ -1166,8 +1166,6 @@ namespace XQTradeAPITest
 
             if (sResultOK.Length > 0) { nResultOK = int.Parse(sResultOK); }
 
-            // The value is read but discarded.
-            JsonUtil.GetJsonDataString(jsResult, "ErrCode");
             var sErrorMsg = JsonUtil.GetJsonDataString(jsResult, "ErrorMsg");
 
             if (nResultOK == 0 && sErrorMsg.Length > 0)
